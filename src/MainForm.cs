@@ -1278,7 +1278,7 @@ namespace WLCompositor
 		{
 			UnselectAll();
 			OpenDialog.InitialDirectory=PicturePath;
-			OpenDialog.Filter="All image file(*.bmp,*.jpeg,*.jpg,*.gif,*.png,*.wmf,*.emf,*.tiff,*.tif)|*.bmp;*.jpeg;*.jpg;*.gif;*.png;*.wmf;*.emf*;.tiff;*.tif";
+			OpenDialog.Filter="All image file(*.bmp,*.jpeg,*.jpg,*.gif,*.png,*.wmf,*.emf,*.tiff,*.tif)|*.bmp;*.jpeg;*.jpg;*.gif;*.png;*.wmf;*.emf;*.tiff;*.tif";
 			if(OpenDialog.ShowDialog(this)==DialogResult.OK)
 			{
 				// The image starts at its native pixel size, is brought to the current zoom, then
@@ -2221,6 +2221,13 @@ namespace WLCompositor
 		public class Slide:PictureBox
 		{
 			internal delegate void DispInv();
+			/// <summary>
+			/// Removes the slide from the canvas and disposes it.
+			/// </summary>
+			public void Delete()
+			{
+				Invoke(new DispInv(Dispose));
+			}
 
 			#region Режимы слайда
 			/// <summary>
@@ -2930,6 +2937,13 @@ namespace WLCompositor
 		public class CropBevel:Panel
 		{
 			internal delegate void DispInv();
+			/// <summary>
+			/// Removes the frame from its slide and disposes it.
+			/// </summary>
+			public void Delete()
+			{
+				Invoke(new DispInv(Dispose));
+			}
 			public CropBevel()
 			{
 				this.Cursor=Cursors.Cross;
