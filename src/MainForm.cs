@@ -1644,6 +1644,8 @@ namespace WLCompositor
         #region Обработчики формы
         private void MainForm_Load(object sender, System.EventArgs e)
 		{
+			// The height matches GroupCnt's designed height, so the side panel is never cut off.
+			MinimumSize=new Size(ScalEdt.Right+5,665);
 			// Scaling must be 100 before FitToSize, because the canvas is sized to the working
 			// area here and that size counts as 100%.
 			Scaling=100;
@@ -1653,8 +1655,6 @@ namespace WLCompositor
 			CropFlag=false;
 			SelectedSlides=new ArrayList();
 			Buffer=new MemoryStream();
-			// The height matches GroupCnt's designed height, so the side panel is never cut off.
-			MinimumSize=new Size(ScalEdt.Right+5,665);
 			// TrueWidth and TrueHeight remain the canvas size at 100%, and CreateImage renders at
 			// this size.
 			TrueWidth=Wallpaper.Width=SystemInformation.WorkingArea.Width;//размер рабочего стола
@@ -1939,7 +1939,7 @@ namespace WLCompositor
 		{
 			if(AbDialog.ShowDialog(this)==DialogResult.OK)
 			{
-				AbDialog.Close();
+				AbDialog.Hide();
 			}
 		}
 
