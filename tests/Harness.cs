@@ -3,6 +3,7 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using WLCompositor;
 using Xunit;
@@ -38,6 +39,47 @@ namespace WLCompositor.Tests
 			Get<MenuItem>(form, menuItem).PerformClick();
 			Application.DoEvents();
 			Check();
+		}
+
+		/// <summary>
+		/// Clicks a toolbar button with the mouse.
+		/// </summary>
+		public static void Tool(MainForm form, string button)
+		{
+			ToolBar bar = Get<ToolBar>(form, "MainToolBar");
+			Rectangle r = Get<ToolBarButton>(form, button).Rectangle;
+			MouseEventArgs e = new MouseEventArgs(MouseButtons.Left, 1, r.X + r.Width / 2, r.Y + r.Height / 2, 0);
+			typeof(Control).GetMethod("OnMouseDown", Any).Invoke(bar, new object[] { e });
+			typeof(Control).GetMethod("OnMouseUp", Any).Invoke(bar, new object[] { e });
+			Application.DoEvents();
+			Check();
+		}
+
+		[DllImport("libc")] static extern int dup(int fd);
+		[DllImport("libc")] static extern int dup2(int fd, int to);
+		[DllImport("libc")] static extern int open(string path, int flags);
+		[DllImport("libc")] static extern int close(int fd);
+
+		/// <summary>
+		/// What native code prints on the standard output while act runs.
+		/// </summary>
+		public static string Printed(Action act)
+		{
+			string file = Path.GetTempFileName();
+			int saved = dup(1);
+			int fd = open(file, 1);
+			dup2(fd, 1);
+			close(fd);
+			try
+			{
+				act();
+			}
+			finally
+			{
+				dup2(saved, 1);
+				close(saved);
+			}
+			return File.ReadAllText(file);
 		}
 
 		/// <summary>
