@@ -1285,6 +1285,8 @@ namespace WLCompositor
 				// shrunk to fit the canvas.
 				Slide tmpSlide=new Slide(Wallpaper,Image.FromFile(OpenDialog.FileName),p.X,p.Y);//создаем новый слайд
 				tmpSlide.Scale((float)Scaling/(float)100);
+				// Scale also moves the slide, so it is put back at the point.
+				tmpSlide.Left=p.X;tmpSlide.Top=p.Y;
 				FitToScreen(tmpSlide);
 				tmpSlide.Predok=this;//указываем на родителя
 				tmpSlide.ContextMenu=PMenu; //даем pop-up меню
@@ -2420,9 +2422,11 @@ namespace WLCompositor
 				int tY=Top+CropFrame.Top;
 				CropFrame.Delete();
 				// AutoSize makes the control take the new image's size, and StretchImage is
-				// restored afterwards for later resizing.
+				// restored afterwards for later resizing. The size is also set outright, since
+				// Mono applies AutoSize only at the next layout.
 				SizeMode=PictureBoxSizeMode.AutoSize;
 				Image=im;
+				Size=im.Size;
 				Left=tX;
 				Top=tY;
 				SizeMode=PictureBoxSizeMode.StretchImage;
@@ -2845,6 +2849,7 @@ namespace WLCompositor
 					// starts another.
 					this.CropFrame=new CropBevel();
 					CropFrame.Parent=this;
+					CropFrame.Location=HitPoint;
 					CropFrame.BackColor=Color.Transparent;
 				}
 				else if(!(Predok as MainForm).CropFlag)
