@@ -48,10 +48,57 @@ namespace WLCompositor.Tests
 		{
 			ToolBar bar = Get<ToolBar>(form, "MainToolBar");
 			Rectangle r = Get<ToolBarButton>(form, button).Rectangle;
-			MouseEventArgs e = new MouseEventArgs(MouseButtons.Left, 1, r.X + r.Width / 2, r.Y + r.Height / 2, 0);
-			typeof(Control).GetMethod("OnMouseDown", Any).Invoke(bar, new object[] { e });
-			typeof(Control).GetMethod("OnMouseUp", Any).Invoke(bar, new object[] { e });
+			Mouse(bar, "Down", r.X + r.Width / 2, r.Y + r.Height / 2);
+			Mouse(bar, "Up", r.X + r.Width / 2, r.Y + r.Height / 2);
 			Application.DoEvents();
+			Check();
+		}
+
+		/// <summary>
+		/// A mouse button pressed ("Down"), moved with ("Move") or released ("Up") on a control.
+		/// </summary>
+		public static void Mouse(Control control, string what, int x, int y, MouseButtons button = MouseButtons.Left)
+		{
+			Raise(control, "OnMouse" + what, new MouseEventArgs(button, 1, x, y, 0));
+		}
+
+		/// <summary>
+		/// A control clicked.
+		/// </summary>
+		public static void ClickOn(Control control)
+		{
+			Raise(control, "OnClick", EventArgs.Empty);
+		}
+
+		/// <summary>
+		/// A key pressed on a control.
+		/// </summary>
+		public static void Key(Control control, Keys key)
+		{
+			Raise(control, "OnKeyDown", new KeyEventArgs(key));
+		}
+
+		/// <summary>
+		/// Text typed into a box, then Enter.
+		/// </summary>
+		public static void Type(TextBox box, string text)
+		{
+			box.Focus();
+			Application.DoEvents();
+			box.Text = text;
+			Key(box, Keys.Enter);
+		}
+
+		static void Raise(Control control, string method, EventArgs e)
+		{
+			try
+			{
+				typeof(Control).GetMethod(method, Any).Invoke(control, new object[] { e });
+			}
+			catch (TargetInvocationException x)
+			{
+				System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(x.InnerException).Throw();
+			}
 			Check();
 		}
 
@@ -154,6 +201,10 @@ namespace WLCompositor.Tests
 		/// </summary>
 		public static Action<Form> Choose(string path, int filter = 0)
 		{
+			// The dialog opens in the program's folders. Mono's dialog makes thumbnails of the
+			// pictures in the folder it shows, and closing it while it does so deadlocks; an empty
+			// folder has none.
+			MainForm.PicturePath = MainForm.ProjectsPath = Path.GetDirectoryName(Temp("none"));
 			return dialog =>
 			{
 				ComboBox[] boxes = All(dialog).OfType<ComboBox>().Where(c => c.GetType() == typeof(ComboBox)).ToArray();
@@ -164,29 +215,67 @@ namespace WLCompositor.Tests
 		}
 
 		/// <summary>
-		/// An image file of the given size in a fresh folder.
+		/// A path for a file of that name in a fresh folder. (Mono's file dialog opens the last
+		/// folder used, and a folder holding pipes, such as the temporary folder, stalls it.)
 		/// </summary>
-		public static string Picture(int width, int height, Color color)
+		public static string Temp(string name)
 		{
 			string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(folder);
-			string path = Path.Combine(folder, "picture.png");
+			return Path.Combine(folder, name);
+		}
+
+		/// <summary>
+		/// An image file of the given size, its left half in one colour and its right half in another.
+		/// </summary>
+		public static string Picture(int width, int height, Color left, Color right)
+		{
+			string path = Temp("picture.png");
 			using (Bitmap bmp = new Bitmap(width, height))
 			{
-				using (Graphics g = Graphics.FromImage(bmp)) g.Clear(color);
+				using (Graphics g = Graphics.FromImage(bmp))
+				{
+					g.Clear(right);
+					g.FillRectangle(new SolidBrush(left), 0, 0, width / 2, height);
+				}
 				bmp.Save(path, System.Drawing.Imaging.ImageFormat.Png);
 			}
 			return path;
 		}
 
+		public static string Picture(int width, int height, Color color)
+		{
+			return Picture(width, height, color, color);
+		}
+
 		/// <summary>
-		/// Edit > Add image with the file dialog answered; returns the new slide.
+		/// Edit > Add image (or another menu item) with the file dialog answered; returns the new slide.
 		/// </summary>
-		public static MainForm.Slide AddImage(MainForm form, string path)
+		public static MainForm.Slide AddImage(MainForm form, string path, string menuItem = "MAddI")
 		{
 			OnDialog(Choose(path));
-			Click(form, "MAddI");
-			return (MainForm.Slide)Canvas(form).Controls[0];
+			Click(form, menuItem);
+			return (MainForm.Slide)Canvas(form).Controls[Canvas(form).Controls.Count - 1];
+		}
+
+		/// <summary>
+		/// A slide clicked, which selects it alone.
+		/// </summary>
+		public static void Select(MainForm.Slide slide)
+		{
+			Mouse(slide, "Down", 1, 1);
+			Mouse(slide, "Up", 1, 1);
+		}
+
+		/// <summary>
+		/// A colour clicked in the colour list.
+		/// </summary>
+		public static void Pick(MainForm form, string colour)
+		{
+			ListView list = Get<ListView>(form, "ColorsLst");
+			list.SelectedItems.Clear();
+			list.Items.Cast<ListViewItem>().First(i => i.Text == colour).Selected = true;
+			ClickOn(list);
 		}
 
 		public static Panel Canvas(MainForm form)
