@@ -151,9 +151,9 @@ namespace WLCompositor.Tests
 
 		/// <summary>
 		/// Runs answer on the next modal dialog that opens other than the known ones, while the
-		/// program waits on it in its own message loop.
+		/// program waits on it in its own message loop. Disposing the result stops the watch.
 		/// </summary>
-		public static void OnDialog(Action<Form> answer)
+		public static IDisposable OnDialog(Action<Form> answer)
 		{
 			Form[] before = Application.OpenForms.Cast<Form>().Where(f => f.Visible).ToArray();
 			Timer timer = new Timer();
@@ -176,9 +176,10 @@ namespace WLCompositor.Tests
 				}
 			};
 			timer.Start();
+			return timer;
 		}
 
-		static System.Collections.Generic.IEnumerable<Control> All(Control parent)
+		public static System.Collections.Generic.IEnumerable<Control> All(Control parent)
 		{
 			foreach (Control child in parent.Controls)
 			{
@@ -265,6 +266,24 @@ namespace WLCompositor.Tests
 		{
 			Mouse(slide, "Down", 1, 1);
 			Mouse(slide, "Up", 1, 1);
+		}
+
+		/// <summary>
+		/// Runs act with Ctrl held down, as Mono's X11 keyboard state records it.
+		/// </summary>
+		public static void WithCtrl(Action act)
+		{
+			Type x11 = typeof(Form).Assembly.GetType("System.Windows.Forms.XplatUIX11");
+			byte[] keys = Get<byte[]>(x11.GetField("Keyboard", Any).GetValue(null), "key_state_table");
+			keys[(int)Keys.ControlKey] = 0x80;
+			try
+			{
+				act();
+			}
+			finally
+			{
+				keys[(int)Keys.ControlKey] = 0;
+			}
 		}
 
 		/// <summary>

@@ -152,6 +152,9 @@ namespace WLCompositor.Tests
 			Assert.Equal(new[] { first }, form.SelectedSlides.Cast<MainForm.Slide>());
 			Assert.Equal(first.Width.ToString(), App.Get<TextBox>(form, "tbWidth").Text);
 			Assert.True(App.Get<Splitter>(first, "TopSplit").Visible);
+			App.WithCtrl(() => { App.Select(second); App.Select(first); });
+			Assert.Equal(new[] { first, second }, form.SelectedSlides.Cast<MainForm.Slide>());
+			App.Mouse(App.Canvas(form), "Down", 300, 300);
 			App.Click(form, "MSelA");
 			Assert.Equal(2, form.SelectedSlides.Count);
 			Assert.False(App.Get<TextBox>(form, "tbLeft").Enabled);
@@ -338,7 +341,7 @@ namespace WLCompositor.Tests
 			Color chosen = Color.Empty;
 			App.OnDialog(dialog =>
 			{
-				Control swatch = All(dialog).First(c => c.GetType().Name == "SmallColorControl" && App.Get<Color>(c, "internalcolor").ToArgb() != Color.Blue.ToArgb());
+				Control swatch = App.All(dialog).First(c => c.GetType().Name == "SmallColorControl" && App.Get<Color>(c, "internalcolor").ToArgb() != Color.Blue.ToArgb());
 				App.ClickOn(swatch);
 				chosen = App.Get<Color>(swatch, "internalcolor");
 				App.Press(dialog, "OK");
@@ -348,15 +351,6 @@ namespace WLCompositor.Tests
 			App.Get<Button>(form, "SetBut").PerformClick();
 			Assert.Equal(chosen.ToArgb(), App.Canvas(form).BackColor.ToArgb());
 			form.Dispose();
-		}
-
-		static System.Collections.Generic.IEnumerable<Control> All(Control parent)
-		{
-			foreach (Control child in parent.Controls)
-			{
-				yield return child;
-				foreach (Control inner in All(child)) yield return inner;
-			}
 		}
 
 		[Fact]
