@@ -216,8 +216,7 @@ namespace WLCompositor.Tests
 		}
 
 		/// <summary>
-		/// A path for a file of that name in a fresh folder. (Mono's file dialog opens the last
-		/// folder used, and a folder holding pipes, such as the temporary folder, stalls it.)
+		/// A path for a file of that name in a fresh folder.
 		/// </summary>
 		public static string Temp(string name)
 		{

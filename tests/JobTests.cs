@@ -28,6 +28,10 @@ namespace WLCompositor.Tests
 			ToolBar bar = App.Get<ToolBar>(form, "MainToolBar");
 			Assert.Equal(12, bar.Buttons.Count);
 			Assert.Equal(13, App.Get<ImageList>(form, "ImageLst").Images.Count);
+			Assert.All(bar.Buttons.Cast<ToolBarButton>(), b => Assert.True(b.ImageIndex >= 0 && b.ImageIndex < 13 && b.ToolTipText != ""));
+			Assert.NotNull(App.Get<Button>(form, "btUp").Image);
+			Assert.NotNull(form.Icon);
+			Assert.Equal(140, App.Get<ListView>(form, "ColorsLst").Items.Count);
 			Assert.Equal(form.Scaling + "%", App.Get<TextBox>(form, "ScalEdt").Text);
 			Assert.Equal(form.TrueWidth * form.Scaling / 100, App.Canvas(form).Width);
 			for (int i = 0; i < 2; i++)

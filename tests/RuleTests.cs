@@ -86,6 +86,23 @@ namespace WLCompositor.Tests
 		}
 
 		[Fact]
+		public void SaveAsImageWritesTheFormatOfTheChosenFileType()
+		{
+			MainForm form = App.Start();
+			// The file's first bytes by file type; Windows' and Mono's GDI+ have no metafile
+			// encoder, so types 5 and 6 (WMF, EMF) are left out.
+			var starts = new[] { Tuple.Create(1, "42-4D"), Tuple.Create(2, "FF-D8"), Tuple.Create(3, "47-49-46-38"), Tuple.Create(4, "89-50-4E-47"), Tuple.Create(7, "49-49-2A-00") };
+			foreach (var type in starts)
+			{
+				string path = App.Temp("wallpaper.img");
+				App.OnDialog(App.Choose(path, type.Item1));
+				App.Click(form, "Simg");
+				Assert.Equal(type.Item2, BitConverter.ToString(File.ReadAllBytes(path), 0, type.Item2.Length / 3 + 1));
+			}
+			form.Dispose();
+		}
+
+		[Fact]
 		public void ZoomStepsSnapToTensWithinTwentyAndTheMaximum()
 		{
 			MainForm form = App.Start();
