@@ -19,7 +19,6 @@ namespace WLCompositor.Tests
 		{
 			MainForm form = App.Start();
 			App.AddImage(form, App.Picture(400, 300, Color.Red));
-			App.Get<ListView>(form, "ColorsLst").Items.Cast<ListViewItem>().First(i => i.Text == "Blue").Selected = true;
 			string path = AppDomain.CurrentDomain.BaseDirectory + "WLC image.bmp";
 			File.Delete(path);
 			string printed = App.Printed(() => App.Tool(form, "tbSet"));
