@@ -63,6 +63,16 @@ namespace WLCompositor.Tests
 		}
 
 		/// <summary>
+		/// A mouse button pressed at x, y on a control, moved to toX, toY and released there.
+		/// </summary>
+		public static void Drag(Control control, int x, int y, int toX, int toY)
+		{
+			Mouse(control, "Down", x, y);
+			Mouse(control, "Move", toX, toY);
+			Mouse(control, "Up", toX, toY);
+		}
+
+		/// <summary>
 		/// A control clicked.
 		/// </summary>
 		public static void ClickOn(Control control)

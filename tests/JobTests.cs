@@ -258,9 +258,7 @@ namespace WLCompositor.Tests
 			Assert.Equal(new Point(10, 10), slide.Location);
 			App.Key(form, Keys.Right);
 			Assert.Equal(new Point(20, 10), slide.Location);
-			App.Mouse(slide, "Down", 5, 5);
-			App.Mouse(slide, "Move", 15, 25);
-			App.Mouse(slide, "Up", 15, 25);
+			App.Drag(slide, 5, 5, 15, 25);
 			Assert.Equal(new Point(30, 30), slide.Location);
 			Assert.Equal("30", App.Get<TextBox>(form, "tbTop").Text);
 			form.Dispose();
@@ -306,10 +304,7 @@ namespace WLCompositor.Tests
 		/// </summary>
 		static void Drag(MainForm.Slide slide, string handle, int dx, int dy)
 		{
-			Control grip = App.Get<Control>(slide, handle);
-			App.Mouse(grip, "Down", 3, 3);
-			App.Mouse(grip, "Move", 3 + dx, 3 + dy);
-			App.Mouse(grip, "Up", 3 + dx, 3 + dy);
+			App.Drag(App.Get<Control>(slide, handle), 3, 3, 3 + dx, 3 + dy);
 		}
 
 		[Fact]
@@ -321,9 +316,7 @@ namespace WLCompositor.Tests
 			App.Tool(form, "tbCrop");
 			Assert.True(form.CropFlag);
 			Assert.True(App.Get<Panel>(form, "CrPanel").Visible);
-			App.Mouse(slide, "Down", press.X, press.Y);
-			App.Mouse(slide, "Move", press.X + 20, press.Y + 15);
-			App.Mouse(slide, "Up", press.X + 20, press.Y + 15);
+			App.Drag(slide, press.X, press.Y, press.X + 20, press.Y + 15);
 			App.Get<Button>(form, "btApl").PerformClick();
 			Assert.False(form.CropFlag);
 			Assert.Equal(new Rectangle(press, new Size(20, 15)), slide.Bounds);

@@ -215,27 +215,20 @@ namespace WLCompositor.Tests
 			MainForm.Slide small = App.AddImage(form, App.Picture(200, 100, Color.Red));
 			MainForm.Slide other = App.AddImage(form, App.Picture(200, 100, Color.Red));
 			App.Click(form, "MCr");
-			Frame(small, 10, 10, 14, 30);
-			Frame(other, 30, 20, 10, 5);
+			App.Drag(small, 10, 10, 14, 30);
+			App.Drag(other, 30, 20, 10, 5);
 			Assert.Equal(new Rectangle(10, 5, 20, 15), other.CropFrame.Bounds);
 			App.Click(form, "Crp");
 			Assert.Equal(new Size(80, 40), small.Size);
 			Assert.Equal(new Rectangle(10, 5, 20, 15), other.Bounds);
 			App.Tool(form, "tbCrop");
-			Frame(small, 10, 10, 40, 30);
+			App.Drag(small, 10, 10, 40, 30);
 			App.Get<Button>(form, "btCancl").PerformClick();
 			Assert.Equal(new Size(80, 40), small.Size);
 			Assert.True(small.CropFrame.IsDisposed);
 			Assert.False(form.CropFlag);
 			Assert.False(App.Get<ToolBarButton>(form, "tbCrop").Pushed);
 			form.Dispose();
-		}
-
-		static void Frame(MainForm.Slide slide, int x, int y, int toX, int toY)
-		{
-			App.Mouse(slide, "Down", x, y);
-			App.Mouse(slide, "Move", toX, toY);
-			App.Mouse(slide, "Up", toX, toY);
 		}
 
 		[Fact]
