@@ -2230,6 +2230,14 @@ namespace WLCompositor
 			{
 				Invoke(new DispInv(Dispose));
 			}
+			/// <summary>
+			/// The arrow keys reach the form's KeyDown, which moves the selected slides.
+			/// </summary>
+			protected override bool IsInputKey(Keys keyData)
+			{
+				if(keyData==Keys.Left || keyData==Keys.Right || keyData==Keys.Up || keyData==Keys.Down) return true;
+				return base.IsInputKey(keyData);
+			}
 
 			#region Режимы слайда
 			/// <summary>

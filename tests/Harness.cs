@@ -81,11 +81,17 @@ namespace WLCompositor.Tests
 		}
 
 		/// <summary>
-		/// A key pressed on a control.
+		/// A key pressed while control or the control focused within it is focused, delivered as the
+		/// message loop does: WM_KEYDOWN to its PreProcessMessage, then, when that does not take it,
+		/// to its window procedure.
 		/// </summary>
 		public static void Key(Control control, Keys key)
 		{
-			Raise(control, "OnKeyDown", new KeyEventArgs(key));
+			while (control is ContainerControl container && container.ActiveControl != null)
+				control = container.ActiveControl;
+			var message = System.Windows.Forms.Message.Create(control.Handle, 0x100, (IntPtr)key, IntPtr.Zero);
+			if (!control.PreProcessMessage(ref message))
+				Raise(control, "WndProc", message);
 		}
 
 		/// <summary>
@@ -99,11 +105,11 @@ namespace WLCompositor.Tests
 			Key(box, Keys.Enter);
 		}
 
-		static void Raise(Control control, string method, EventArgs e)
+		static void Raise(Control control, string method, object argument)
 		{
 			try
 			{
-				typeof(Control).GetMethod(method, Any).Invoke(control, new object[] { e });
+				typeof(Control).GetMethod(method, Any).Invoke(control, new object[] { argument });
 			}
 			catch (TargetInvocationException x)
 			{
