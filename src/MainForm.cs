@@ -1560,8 +1560,9 @@ namespace WLCompositor
 		/// </summary>
 		public DialogResult CloseQuery()
 		{
-			// Returns Cancel only when the user cancels. Yes (after saving), No and an already
-			// saved project all return No.
+			// Returns Cancel when the user cancels, or answers Yes and then cancels the file dialog
+			// of an unnamed project. Yes (after saving), No and an already saved project all
+			// return No.
 			if(!ProjSaved)
 			{
 				DialogResult res=MessageBox.Show(this,"Project not saved. Save project?","Information",MessageBoxButtons.YesNoCancel,MessageBoxIcon.Question);
@@ -1571,7 +1572,7 @@ namespace WLCompositor
 					return DialogResult.Cancel;
 				else return DialogResult.No;
 			}
-			return DialogResult.No;
+			return ProjSaved?DialogResult.No:DialogResult.Cancel;
 		}
 		private void SetColorsList(ref ListView Lst)
 		{

@@ -275,6 +275,21 @@ namespace WLCompositor.Tests
 			App.Check();
 			Assert.False(form.IsDisposed);
 			Assert.False(form.ProjSaved);
+			IDisposable unexpected = null;
+			App.OnDialog(box =>
+			{
+				App.OnDialog(save =>
+				{
+					unexpected = App.OnDialog(cl => { closing = true; App.Press(cl, "OK"); });
+					App.Press(save, "Cancel");
+				});
+				App.Press(box, "Yes");
+			});
+			form.Close();
+			App.Check();
+			unexpected.Dispose();
+			Assert.False(closing);
+			Assert.False(form.IsDisposed);
 			App.OnDialog(box =>
 			{
 				App.OnDialog(cl => { closing = cl == MainForm.ClForm; App.Press(cl, "OK"); });
