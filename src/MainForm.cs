@@ -2007,6 +2007,7 @@ namespace WLCompositor
 		private void SetBut_Click(object sender, System.EventArgs e)
 		{
 			Wallpaper.BackColor=ChCol.BackColor;
+			ProjSaved=false;
 		}
 
 		private void DrBut_Click(object sender, System.EventArgs e)
@@ -2031,21 +2032,25 @@ namespace WLCompositor
 			// Moves every selected slide by 10 canvas pixels.
 			foreach (Slide tmp in SelectedSlides)tmp.Left+=10;
 			UpdateProp();
+			ProjSaved=false;
 		}
 		public void MoveILeft()
 		{
 			foreach (Slide tmp in SelectedSlides)tmp.Left-=10;
 			UpdateProp();
+			ProjSaved=false;
 		}
 		public void MoveIUp()
 		{
 			foreach (Slide tmp in SelectedSlides)tmp.Top-=10;
 			UpdateProp();
+			ProjSaved=false;
 		}
 		public void MoveIDown()
 		{
 			foreach (Slide tmp in SelectedSlides)tmp.Top+=10;
 			UpdateProp();
+			ProjSaved=false;
 		}
 		private void MainForm_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
 		{
@@ -2099,6 +2104,7 @@ namespace WLCompositor
 				if(val && !tmp.Proportional) PropCount++;
 				else if (!val && tmp.Proportional) PropCount--;
 				tmp.Proportional=val;
+				ProjSaved=false;
 			}
 		}
 		private void PropKeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
@@ -2147,6 +2153,7 @@ namespace WLCompositor
 							tbWidth.Text=(SelectedSlides[0] as Slide).Width.ToString();
 						}
 					}
+					ProjSaved=false;
 					// This becomes the value the box keeps when focus leaves.
 					DefPropValue=tmpIh.ToString();
 				}catch(Exception) 

@@ -256,8 +256,10 @@ namespace WLCompositor.Tests
 			App.Get<Button>(form, "btRight").PerformClick();
 			App.Get<Button>(form, "btDown").PerformClick();
 			Assert.Equal(new Point(10, 10), slide.Location);
+			form.ProjSaved = true;
 			App.Key(form, Keys.Right);
 			Assert.Equal(new Point(20, 10), slide.Location);
+			Assert.False(form.ProjSaved);
 			App.Drag(slide, 5, 5, 15, 25);
 			Assert.Equal(new Point(30, 30), slide.Location);
 			Assert.Equal("30", App.Get<TextBox>(form, "tbTop").Text);
@@ -270,7 +272,9 @@ namespace WLCompositor.Tests
 			MainForm form = App.Start();
 			MainForm.Slide slide = App.AddImage(form, App.Picture(200, 100, Color.Red));
 			App.Select(slide);
+			form.ProjSaved = true;
 			App.Type(App.Get<TextBox>(form, "tbLeft"), "12");
+			Assert.False(form.ProjSaved);
 			App.Type(App.Get<TextBox>(form, "tbTop"), "7");
 			App.Type(App.Get<TextBox>(form, "tbWidth"), "60");
 			Assert.Equal(new Rectangle(12, 7, 60, 30), slide.Bounds);
