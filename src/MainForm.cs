@@ -1132,36 +1132,50 @@ namespace WLCompositor
 				bf.Binder=new ProjectBinder();
 				// File layout is zoom percent, background colour, then one record per slide. The
 				// binder limits which types may appear.
-				int fScal=(int)bf.Deserialize(st);
-				// Hidden so the two rescalings around the loop are not drawn one step at a time.
-				Wallpaper.Visible=false;
-				// The canvas is first brought back to the zoom the file was saved at, so stored
-				// coordinates are used unchanged. The second Scale below returns everything to the
-				// current zoom. Saved at 50 and now at 80, the canvas is scaled by 0.625 and then
-				// by 1.6.
-				Wallpaper.Scale((float)fScal/(float)Scaling);
-				SetWallpaperColor((Color)bf.Deserialize(st));
-				// Each record is image, left, top, width, height, proportional, in the order Save
-				// writes them. The loop stops only at the exact end of the stream. Slides are
-				// appended in file order, so the saved stacking comes back the same.
-				while(st.Position<st.Length)
+				// A file that does not read to its end, or holds other types, leaves a new empty
+				// project, as a cancelled dialog does.
+				int fScal=Scaling;
+				try
 				{
-					Slide tmp=new Slide(Wallpaper,
-						(Image)bf.Deserialize(st),
-						(int)bf.Deserialize(st),
-						(int)bf.Deserialize(st),
-						(int)bf.Deserialize(st),
-						(int)bf.Deserialize(st));
-					// Predok must be set before Proportional, because that setter calls back into
-					// the form.
-					tmp.Predok=this;
-					tmp.Proportional=(bool)bf.Deserialize(st);
-					tmp.ContextMenu=PMenu;
+					fScal=(int)bf.Deserialize(st);
+					// Hidden so the two rescalings around the loop are not drawn one step at a time.
+					Wallpaper.Visible=false;
+					// The canvas is first brought back to the zoom the file was saved at, so stored
+					// coordinates are used unchanged. The second Scale below returns everything to the
+					// current zoom. Saved at 50 and now at 80, the canvas is scaled by 0.625 and then
+					// by 1.6.
+					Wallpaper.Scale((float)fScal/(float)Scaling);
+					SetWallpaperColor((Color)bf.Deserialize(st));
+					// Each record is image, left, top, width, height, proportional, in the order Save
+					// writes them. The loop stops only at the exact end of the stream. Slides are
+					// appended in file order, so the saved stacking comes back the same.
+					while(st.Position<st.Length)
+					{
+						Slide tmp=new Slide(Wallpaper,
+							(Image)bf.Deserialize(st),
+							(int)bf.Deserialize(st),
+							(int)bf.Deserialize(st),
+							(int)bf.Deserialize(st),
+							(int)bf.Deserialize(st));
+						// Predok must be set before Proportional, because that setter calls back into
+						// the form.
+						tmp.Predok=this;
+						tmp.Proportional=(bool)bf.Deserialize(st);
+						tmp.ContextMenu=PMenu;
+					}
+					ProjectsPath=Path.GetDirectoryName(OpenDialog.FileName);
 				}
-				Wallpaper.Scale((float)Scaling/(float)fScal);
-				Wallpaper.Visible=true;
-				ProjectsPath=Path.GetDirectoryName(OpenDialog.FileName);
-				st.Close();
+				catch(Exception)
+				{
+					MessageBox.Show(this,"Incorrect project file.","Information",MessageBoxButtons.OK,MessageBoxIcon.Warning);
+					NewFunction();
+				}
+				finally
+				{
+					Wallpaper.Scale((float)Scaling/(float)fScal);
+					Wallpaper.Visible=true;
+					st.Close();
+				}
 			}
 			else
 			{

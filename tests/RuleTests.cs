@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Linq;
-using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Windows.Forms;
 using WLCompositor;
@@ -39,9 +38,19 @@ namespace WLCompositor.Tests
 				bf.Serialize(st, Color.White);
 				bf.Serialize(st, new Point(1, 2));
 			}
-			App.OnDialog(App.Choose(path));
-			Assert.Throws<SerializationException>(() => App.Click(form, "OpP"));
+			string message = null;
+			Action<Form> choose = App.Choose(path);
+			App.OnDialog(dialog =>
+			{
+				App.OnDialog(box => { message = App.Message(box); App.Press(box, "OK"); });
+				choose(dialog);
+			});
+			App.Click(form, "OpP");
+			App.Check();
+			Assert.Equal("Incorrect project file.", message);
 			Assert.Empty(App.Canvas(form).Controls);
+			Assert.True(App.Canvas(form).Visible);
+			Assert.Equal("Noname - Wallpaper compositor", form.Text);
 			form.Dispose();
 		}
 
