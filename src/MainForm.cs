@@ -400,9 +400,9 @@ namespace WLCompositor
             // MAddI
             // 
             this.MAddI.Index = 0;
-            this.MAddI.Shortcut = System.Windows.Forms.Shortcut.CtrlS;
+            this.MAddI.Shortcut = System.Windows.Forms.Shortcut.None;
             this.MAddI.ShowShortcut = false;
-            this.MAddI.Text = "Add image  Ctrl+S";
+            this.MAddI.Text = "Add image";
             this.MAddI.Click += new System.EventHandler(this.MAddI_Click);
             // 
             // MSelA
