@@ -1089,6 +1089,7 @@ namespace WLCompositor
 			Image img=CreateImage();
 			string tmpName=AppDomain.CurrentDomain.BaseDirectory+"WLC image.bmp";
 			img.Save(tmpName,System.Drawing.Imaging.ImageFormat.Bmp);
+			img.Dispose();
 			// The bitmap just written is passed to the system by path, so it has to exist before
 			// this call. It is overwritten each time.
 			SystemParametersInfoA(20,0,tmpName,3);
@@ -1243,9 +1244,13 @@ namespace WLCompositor
 		{
 			// The output is the canvas at 100%, TrueWidth by TrueHeight, the working-area size
 			// taken at load.
-			Bitmap tmpBmp=new Bitmap(TrueWidth,TrueHeight,Wallpaper.CreateGraphics());
+			Graphics wndG=Wallpaper.CreateGraphics();
+			Bitmap tmpBmp=new Bitmap(TrueWidth,TrueHeight,wndG);
+			wndG.Dispose();
 			Graphics tmpG=Graphics.FromImage(tmpBmp);
-			tmpG.FillRectangle(new SolidBrush(Wallpaper.BackColor),0,0,TrueWidth,TrueHeight);
+			SolidBrush tmpBrush=new SolidBrush(Wallpaper.BackColor);
+			tmpG.FillRectangle(tmpBrush,0,0,TrueWidth,TrueHeight);
+			tmpBrush.Dispose();
 			// Drawn from the last child to the first, so index 0, the front slide, is painted last
 			// and ends up on top.
 			for(int i=Wallpaper.Controls.Count-1;i>=0;i--)
@@ -1258,6 +1263,7 @@ namespace WLCompositor
 					(float)((Wallpaper.Controls[i] as Slide).Width*100/Scaling),
 					(float)((Wallpaper.Controls[i] as Slide).Height*100/Scaling));
 			}
+			tmpG.Dispose();
 			return tmpBmp;
 		}
 		/// <summary>
@@ -1282,6 +1288,7 @@ namespace WLCompositor
 					case 6:	img.Save(SaveDialog.FileName,System.Drawing.Imaging.ImageFormat.Emf); break;
 					case 7:	img.Save(SaveDialog.FileName,System.Drawing.Imaging.ImageFormat.Tiff); break;
 				}
+				img.Dispose();
 				PicturePath=Path.GetDirectoryName(SaveDialog.FileName);
 			}
 		}
