@@ -1602,7 +1602,7 @@ namespace WLCompositor
 			ImageList tmpLst=new ImageList();
 			tmpLst.ImageSize=new Size(14,14);
 			Lst.SmallImageList=tmpLst;
-			for(int i=28;i<=167;i++)
+			for(int i=(int)KnownColor.AliceBlue;i<=(int)KnownColor.YellowGreen;i++)
 			{
 				// One icon bitmap is added per colour in the same order, so item j uses image j.
 				tc=Color.FromKnownColor((KnownColor)i);
