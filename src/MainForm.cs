@@ -1305,7 +1305,7 @@ namespace WLCompositor
 				// The image starts at its native pixel size, is brought to the current zoom, then
 				// shrunk to fit the canvas.
 				Slide tmpSlide=new Slide(Wallpaper,Image.FromFile(OpenDialog.FileName),p.X,p.Y);//создаем новый слайд
-				tmpSlide.Scale((float)Scaling/(float)100);
+				tmpSlide.Scale((float)Scaling/100);
 				// Scale also moves the slide, so it is put back at the point.
 				tmpSlide.Left=p.X;tmpSlide.Top=p.Y;
 				FitToScreen(tmpSlide);
