@@ -2216,8 +2216,7 @@ namespace WLCompositor
 
 		private void ShowHelp()
 		{
-			System.Diagnostics.ProcessStartInfo hlp = new System.Diagnostics.ProcessStartInfo(@"hh.exe","VelroNor.chm");
-			System.Diagnostics.Process.Start(hlp);
+			System.Diagnostics.Process.Start(@"hh.exe","VelroNor.chm");
 		}
 
 		#endregion
@@ -2904,7 +2903,6 @@ namespace WLCompositor
 							foreach (Slide tmp in tmpArray) tmp.Selected=false;
 						Selected=true;
 					}
-					tmpArray.Clear();
 				}
 				// Right-click shows the slide items of the shared context menu, and Crop appears
 				// only in crop mode.
