@@ -182,6 +182,7 @@ namespace WLCompositor.Tests
 				timer.Dispose();
 				try
 				{
+					SettleThumbnails(dialog);
 					answer(dialog);
 				}
 				catch (Exception e)
@@ -193,6 +194,33 @@ namespace WLCompositor.Tests
 			};
 			timer.Start();
 			return timer;
+		}
+
+		/// <summary>
+		/// Mono's file dialog makes thumbnails of the pictures in the folder it shows on a thread
+		/// that, under a lock, waits for this thread to draw each one; closing the dialog takes the
+		/// same lock and so deadlocks while that thread waits. Before the dialog is answered, the
+		/// thread is told to stop, and the drawing it waits for is done until the lock stays free.
+		/// A dialog opens in the folder of the file it last chose, which may hold pictures.
+		/// </summary>
+		static void SettleThumbnails(Form dialog)
+		{
+			Control view = All(dialog).FirstOrDefault(c => c.GetType().Name == "MWFFileView");
+			object creator = view == null ? null : view.GetType().GetField("thumbCreator", Any).GetValue(view);
+			if (creator == null) return;
+			creator.GetType().GetField("stopped", Any).SetValue(creator, true);
+			object thumbnailLock = creator.GetType().GetField("lockobject", Any).GetValue(creator);
+			for (int free = 0; free < 3; )
+			{
+				Application.DoEvents();
+				System.Threading.Thread.Sleep(20);
+				if (System.Threading.Monitor.TryEnter(thumbnailLock))
+				{
+					System.Threading.Monitor.Exit(thumbnailLock);
+					free++;
+				}
+				else free = 0;
+			}
 		}
 
 		public static System.Collections.Generic.IEnumerable<Control> All(Control parent)
@@ -218,9 +246,8 @@ namespace WLCompositor.Tests
 		/// </summary>
 		public static Action<Form> Choose(string path, int filter = 0)
 		{
-			// The dialog opens in the program's folders. Mono's dialog makes thumbnails of the
-			// pictures in the folder it shows, and closing it while it does so deadlocks; an empty
-			// folder has none.
+			// The dialog opens in the program's folders, here an empty one, unless it chose a file
+			// before.
 			MainForm.PicturePath = MainForm.ProjectsPath = Path.GetDirectoryName(Temp("none"));
 			return dialog =>
 			{
