@@ -51,7 +51,13 @@ namespace WLCompositor.Tests
 			for (int i = 0; i < 50 && viewer == null; i++)
 			{
 				System.Threading.Thread.Sleep(100);
-				viewer = Process.GetProcesses().FirstOrDefault(p => p.ProcessName.EndsWith("xchm"));
+				// Under Mono the name may be the viewer's full path, and a process that ends while
+				// it is read has none.
+				viewer = Process.GetProcesses().FirstOrDefault(p =>
+				{
+					try { return p.ProcessName.EndsWith("xchm"); }
+					catch (InvalidOperationException) { return false; }
+				});
 			}
 			Assert.NotNull(viewer);
 			string args = File.ReadAllText("/proc/" + viewer.Id + "/cmdline");
